@@ -17,7 +17,7 @@ namespace TimeStamper
 
             // Relative to the working directory, not the executable's folder, so the tool must be
             // run from the web folder.
-            DirectoryInfo appDir = new DirectoryInfo(".\\");
+            DirectoryInfo appDir = new DirectoryInfo(".");
             int lineCount = 0;
 
             // Process JS Files
