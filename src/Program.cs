@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 
 namespace TimeStamper
 {
@@ -25,8 +26,11 @@ namespace TimeStamper
             {
                 Console.WriteLine(file.Name);
                 lineCount = 0;
-                StreamReader fileStream = new StreamReader(file.FullName);
-                StreamWriter tmpStream = new StreamWriter("tmp.txt", false);
+                // A byte order mark picks the encoding; without one, Latin-1 keeps every byte as it
+                // was. Peek reads the mark, so the temp file is written back in the same encoding.
+                StreamReader fileStream = new StreamReader(file.FullName, Encoding.Latin1, true);
+                fileStream.Peek();
+                StreamWriter tmpStream = new StreamWriter("tmp.txt", false, fileStream.CurrentEncoding);
 
                 while (!fileStream.EndOfStream)
                 {
@@ -60,8 +64,9 @@ namespace TimeStamper
             {
                 Console.WriteLine(file.Name);
                 lineCount = 0;
-                StreamReader fileStream = new StreamReader(file.FullName);
-                StreamWriter tmpStream = new StreamWriter("tmp.txt", false);
+                StreamReader fileStream = new StreamReader(file.FullName, Encoding.Latin1, true);
+                fileStream.Peek();
+                StreamWriter tmpStream = new StreamWriter("tmp.txt", false, fileStream.CurrentEncoding);
 
                 while (!fileStream.EndOfStream)
                 {
@@ -88,8 +93,9 @@ namespace TimeStamper
             {
                 Console.WriteLine(file.Name);
                 lineCount = 0;
-                StreamReader fileStream = new StreamReader(file.FullName);
-                StreamWriter tmpStream = new StreamWriter("tmp.txt", false);
+                StreamReader fileStream = new StreamReader(file.FullName, Encoding.Latin1, true);
+                fileStream.Peek();
+                StreamWriter tmpStream = new StreamWriter("tmp.txt", false, fileStream.CurrentEncoding);
 
                 while (!fileStream.EndOfStream)
                 {
